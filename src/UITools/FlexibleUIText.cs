@@ -12,12 +12,9 @@ namespace UITools
 		
 		private Text textLabel;
 
-		/// <summary>
-		/// This override is empty, so the base Awake, which loads skinData and calls OnSkinUI, does
-		/// not run for this component.
-		/// </summary>
 		protected override void Awake()
 		{
+			base.Awake();
 		}
 
 		protected override void OnSkinUI()

@@ -70,10 +70,13 @@ namespace GGJ21.Game
                 // size.
                 transform.localScale = Vector3.one;
                 if (_myCardInfo.cardType == CardType.Death)
+                {
+                    // The round is won and a new one is dealt, so no turn follows.
                     GameDirector.instance.GameOver(true);
-                else
-                    GameDirector.instance.deckManager.Stop(this);
+                    return;
+                }
 
+                GameDirector.instance.deckManager.Stop(this);
                 GameDirector.instance.EndTurn();
             });
         }
@@ -107,8 +110,11 @@ namespace GGJ21.Game
                     }
                     else
                     {
-                        // Losing still falls through to the sorting reset and EndTurn below.
+                        // The round is lost and a new one is dealt, so no turn follows.
+                        canvas.sortingOrder = 0;
+                        canvas.overrideSorting = false;
                         GameDirector.instance.GameOver(false);
+                        return;
                     }
                 }
                 else if(GameDirector.instance.hand.CanGetMoreCards)

@@ -112,12 +112,13 @@ namespace GGJ21.Game
                     {
                         // If nothing is to the right, the board is refilled, then a pick is tried
                         // again after the deal animation.
-                        GameDirector.instance.boardManager.CheckBoard();
+                        GameDirector.instance.boardManager.CheckBoard(true);
                         yield return new WaitForSeconds(1.5f);
                         if (GameDirector.instance.boardManager.GetMostLeftBoardCardSpace.CardInSpace.CardInfo.cardType == Structs.CardType.Death)
                         {
-                            // Assumes a card now sits right after the leftmost space.
-                            GameDirector.instance.boardManager.boardCardList[GameDirector.instance.boardManager.GetMostLeftBoardCardSpace.CardOrder + 1].PickCard();
+                            // Takes the first card to the right of the leftmost space, where the
+                            // refill starts.
+                            GameDirector.instance.boardManager.boardCardList.Find(x => !x.IsEmpty && x.CardOrder > GameDirector.instance.boardManager.GetMostLeftBoardCardSpace.CardOrder).PickCard();
                         }
                         else
                         {

@@ -62,6 +62,7 @@ namespace GGJ21.Game
         {
             _gameState = Structs.GameState.Setup;
             _playerTurn = true;
+            _deathExtraTurn = 0;
             enemyManager.Setup();
             boardManager.SetupBoard();
             boardManager.CheckBoard();
@@ -70,6 +71,8 @@ namespace GGJ21.Game
 
         public void GameOver(bool win)
         {
+            // Play is blocked until the new deal is on the table.
+            _gameState = Structs.GameState.Setup;
             StartCoroutine(DrawInitialHand());
         }
 
