@@ -320,11 +320,14 @@ namespace GGJ21.Tests
             Assert.Equal(5, d.hand.CardsInHand.Count);
 
             d.EndTurn();
+            var kept = board[3].CardInSpace;
             board[3].OnPointerClick(new PointerEventData());
+            Assert.Same(kept, board[3].CardInSpace);
             host.Settle();
-            Assert.False(board[3].IsEmpty);
 
             board[0].OnPointerClick(new PointerEventData());
+            host.Wait(1);
+            Assert.False(d.CanPlayCard);
             host.Settle();
             AssertNewDeal(host);
         }
