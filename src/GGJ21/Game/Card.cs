@@ -56,7 +56,7 @@ namespace GGJ21.Game
 
         /// <summary>
         /// Flips the card away, then either ends the game as a win on a death card or returns the
-        /// card to the pool; the turn ends in both cases.
+        /// card to the pool and ends the turn.
         /// </summary>
         public void DeathDestroyCard()
         {
@@ -111,8 +111,6 @@ namespace GGJ21.Game
                     else
                     {
                         // The round is lost and a new one is dealt, so no turn follows.
-                        canvas.sortingOrder = 0;
-                        canvas.overrideSorting = false;
                         GameDirector.instance.GameOver(false);
                         return;
                     }
