@@ -52,15 +52,9 @@ namespace UnityEngine.UI
         public TextAnchor childAlignment;
 
         private readonly List<RectTransform> _rectChildren = new List<RectTransform>();
-        private readonly float[] _min = new float[2], _preferred = new float[2];
 
         protected List<RectTransform> rectChildren => _rectChildren;
         public RectTransform rectTransform => (RectTransform) transform;
-
-        public float minWidth => _min[0];
-        public float minHeight => _min[1];
-        public float preferredWidth => _preferred[0];
-        public float preferredHeight => _preferred[1];
 
         /// <summary>Gathers the active RectTransform children that take part in the layout.</summary>
         public virtual void CalculateLayoutInputHorizontal()
@@ -80,10 +74,9 @@ namespace UnityEngine.UI
 
         protected void SetProperty<T>(ref T currentValue, T newValue) => currentValue = newValue;
 
+        /// <summary>No layout here sits above a group and reads its own size, so nothing is kept.</summary>
         protected void SetLayoutInputForAxis(float totalMin, float totalPreferred, float totalFlexible, int axis)
         {
-            _min[axis] = totalMin;
-            _preferred[axis] = totalPreferred;
         }
 
         /// <summary>Sets the child's size on the axis and places it pos from the group's left (axis 0)
