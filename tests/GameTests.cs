@@ -172,6 +172,11 @@ namespace GGJ21.Tests
             d.EndTurn();
             Play(host, justice);
             AssertInSlot(host, justice, 1);
+            // A played card dealt again from the pool: dropped off the table, it is not played.
+            Play(host, d.hand.CardsInHand[3]);
+            var dealt = Give(host, CardType.Tower);
+            Play(host, dealt, false);
+            AssertInSlot(host, dealt, d.hand.CardsInHand.Count - 1);
             Assert.All(Enumerable.Range(0, d.hand.layGroup.transform.childCount).Select(d.hand.layGroup.transform.GetChild)
                 .Where(t => t.gameObject.activeSelf), t => Assert.NotNull(t.GetComponent<Card>()));
         }

@@ -57,6 +57,13 @@ namespace GGJ21.Tests
 
             panel.Show();
             host.Wait(0.6f);
+            // Shown again while the fade out runs: the panel stays up.
+            panel.Hide();
+            host.Wait(0.3f);
+            panel.Show();
+            host.Wait(0.6f);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(1, panel.panel.alpha, 3);
             panel.Hide(true);
             Assert.Equal(0, panel.panel.alpha);
             Assert.False(panel.gameObject.activeSelf);

@@ -28,6 +28,7 @@ namespace DG.Tweening
         private Action _onComplete;
         private Action<float> _apply;
         private bool _killed, _completed;
+        internal object target;
 
         protected Tween(float duration) => _duration = duration;
 
@@ -128,6 +129,11 @@ namespace DG.Tweening
             return tween;
         }
 
+        internal static void Kill(object target)
+        {
+            foreach (var tween in Tweens.Where(t => t.target == target)) tween.Kill();
+        }
+
         internal static void Update(float deltaTime)
         {
             foreach (var tween in Tweens.ToList())
@@ -153,27 +159,36 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
-            Vector(() => target.position, v => target.position = v, start => endValue - start, duration);
+            Vector(target, () => target.position, v => target.position = v, start => endValue - start, duration);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) =>
-            DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
+            On(target, DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration));
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
-            Vector(() => target.localScale, v => target.localScale = v, start => endValue - start, duration);
+            Vector(target, () => target.localScale, v => target.localScale = v, start => endValue - start, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration) =>
-            Vector(() => target.eulerAngles, v => target.eulerAngles = v, start => Turn(start, endValue), duration);
+            Vector(target, () => target.eulerAngles, v => target.eulerAngles = v, start => Turn(start, endValue), duration);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
-            Vector(() => target.localEulerAngles, v => target.localEulerAngles = v, start => Turn(start, endValue), duration);
+            Vector(target, () => target.localEulerAngles, v => target.localEulerAngles = v, start => Turn(start, endValue), duration);
 
-        private static Tweener Vector(Func<Vector3> getter, Action<Vector3> setter, Func<Vector3, Vector3> change, float duration) =>
-            DOTween.Add(new Tweener(() =>
+        private static Tweener Vector(object target, Func<Vector3> getter, Action<Vector3> setter, Func<Vector3, Vector3> change, float duration) =>
+            On(target, DOTween.Add(new Tweener(() =>
             {
                 var start = getter();
                 var by = change(start);
                 return t => setter(start + by * t);
-            }, duration));
+            }, duration)));
+
+        private static Tweener On(object target, Tweener tween)
+        {
+            tween.target = target;
+            return tween;
+        }
+
+        /// <summary>Kills every tween started on the target by these shortcuts.</summary>
+        public static void DOKill(this Component target) => DOTween.Kill(target);
 
         /// <summary>Each angle turns the short way round to its end value.</summary>
         private static Vector3 Turn(Vector3 from, Vector3 to) => new Vector3(Turn(from.x, to.x), Turn(from.y, to.y), Turn(from.z, to.z));
@@ -186,16 +201,16 @@ namespace DG.Tweening
 
         /// <summary>Swings the scale out by punch and back, vibrato times more, ending where it began.</summary>
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1) =>
-            DOTween.Add(new Tweener(() =>
+            On(target, DOTween.Add(new Tweener(() =>
             {
                 var start = target.localScale;
                 return t => target.localScale = start + punch * (MathF.Sin(t * MathF.PI * (vibrato + 1)) * (1 - t * elasticity));
-            }, duration));
+            }, duration)));
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration);
+            On(target, DOTween.To(() => target.alpha, a => target.alpha = a, endValue, duration));
 
         public static Tweener DOFade(this Image target, float endValue, float duration) =>
-            DOTween.To(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration);
+            On(target, DOTween.To(() => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration));
     }
 }

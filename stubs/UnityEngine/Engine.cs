@@ -107,6 +107,8 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour target, string method, float time) => invokes.Add((target, method, Time.time + time));
 
+        internal static void CancelInvoke(MonoBehaviour target, string method) => invokes.RemoveAll(i => i.target == target && i.method == method);
+
         private static MethodInfo Find(Type type, string name, int parameters)
         {
             if (methods.TryGetValue((type, name, parameters), out var found)) return found;

@@ -188,6 +188,8 @@ namespace UnityEngine
 
         /// <summary>Calls the method of that name that takes no parameters after the given time.</summary>
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class ScriptableObject : Object

@@ -95,6 +95,10 @@ namespace GGJ21.Game
             transform.DORotate(Vector3.zero, 0.4f).SetEase(Ease.InBounce);
             transform.DOMove(new Vector3(0f, 0f, -500f), 0.5f).SetEase(Ease.InCubic).OnComplete(() =>
             {
+                // Reset before the card flies on, since MoveToHand and MoveToDeck sort it on top
+                // until they land.
+                canvas.sortingOrder = 0;
+                canvas.overrideSorting = false;
                 if (_myCardInfo.cardType == CardType.Death)
                 {
                     // A death card is survived only by spending the first judgement card in the
@@ -125,8 +129,6 @@ namespace GGJ21.Game
                     // info is not added to the discard pile.
                     GameDirector.instance.deckManager.Stop(this);
                 }
-                canvas.sortingOrder = 0;
-                canvas.overrideSorting = false;
                 GameDirector.instance.EndTurn();
             });
         }
@@ -230,6 +232,7 @@ namespace GGJ21.Game
             if (pressed)
             {
                 isDragging = true;
+                dropArea = DropArea.None;
             }
             else
             {

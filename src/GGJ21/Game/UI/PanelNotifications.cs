@@ -75,6 +75,12 @@ namespace GGJ21.Game.UI
 				notificationAlphaTween.Kill();
 				
 			}
+
+			if (notificationMoveTween != null && notificationMoveTween.IsActive())
+			{
+				notificationMoveTween.Kill();
+				
+			}
 			
 			notification.alpha = 0;
 			

@@ -85,6 +85,8 @@ namespace GGJ21.Game.UI
 			
 			gameObject.SetActive( true);
 			isShowing = true;
+			CancelInvoke(nameof(DesactiveInTime));
+			panel.DOKill();
 			if (typeOpen == TypeTransitions.None)
 				return;
 			
