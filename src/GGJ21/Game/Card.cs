@@ -318,8 +318,8 @@ namespace GGJ21.Game
 
                     // Tilt grows with horizontal position: at local x = 0 the angle is (0 + 200) *
                     // -0.04 = -8 degrees.
-                    var lesterX = (transform.localPosition.x + 200f) * -0.04f;
-                    transform.rotation = Quaternion.Euler(Vector3.forward * lesterX);
+                    var tiltAngle = (transform.localPosition.x + 200f) * -0.04f;
+                    transform.rotation = Quaternion.Euler(Vector3.forward * tiltAngle);
                 }
         }
 
