@@ -30,17 +30,17 @@ namespace GGJ21.Game
         {
             get
             {
-                var cant = 0;
+                var count = 0;
                 foreach (var card in GameInfoManager.instance.cardData.cardList)
                 {
                     // Death cards never enter the deck at setup, so they aren't counted here
                     // either.
                     if(card.cardType == Structs.CardType.Death) continue;
                     
-                    cant += card.cardsInDeck;
+                    count += card.cardsInDeck;
                 }
 
-                return cant;
+                return count;
             }
         }
 
@@ -176,7 +176,7 @@ namespace GGJ21.Game
             }
         }
 
-        public void SopWithDelay(Card fx, float delay)
+        public void StopWithDelay(Card fx, float delay)
         {
             if (fx != null)
             {
