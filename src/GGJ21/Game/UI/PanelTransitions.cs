@@ -35,10 +35,10 @@ namespace GGJ21.Game.UI
 			Hide(false);
 		}
 		/// <summary>
-		/// obligue skips the fade and drops alpha to 0 at once. A normal fade waits delay plus
+		/// force skips the fade and drops alpha to 0 at once. A normal fade waits delay plus
 		/// FadeTime plus 0.1 s before deactivating, so the tween finishes first.
 		/// </summary>
-		public virtual void Hide(bool obligue, float delay = 0)
+		public virtual void Hide(bool force, float delay = 0)
 		{
 			if (typeClose == TypeTransitions.None)
 			{
@@ -49,7 +49,7 @@ namespace GGJ21.Game.UI
 			}
 			else if (typeClose == TypeTransitions.Fade)
 			{
-				if (obligue)
+				if (force)
 				{
 					panel.alpha = 0;
 					
