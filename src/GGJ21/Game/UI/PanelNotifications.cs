@@ -55,13 +55,13 @@ namespace GGJ21.Game.UI
 		
 		private Tween GetNotificationAlphaTween(float delay)
 		{
-			return (DOTween.To(() => notification.alpha, x => notification.alpha = x, 1f, .5f)
+			return DOTween.To(() => notification.alpha, x => notification.alpha = x, 1f, .5f)
 				.OnComplete(() =>
 				{
 					// The fade-out replaces the stored tween so a later call can still kill it.
 					// The delay is how long the text stays fully visible.
-					notificationAlphaTween = (DOTween.To(() => notification.alpha, x => notification.alpha = x, 0f, .5f)).SetDelay(delay);
-				}));
+					notificationAlphaTween = DOTween.To(() => notification.alpha, x => notification.alpha = x, 0f, .5f).SetDelay(delay);
+				});
 		}
 		
 		/// <summary>
