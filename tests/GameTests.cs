@@ -12,8 +12,9 @@ using Xunit;
 namespace GGJ21.Tests
 {
     /// <summary>
-    /// The game's jobs, through the example's scene. With seed 1 the table is Death, Temperance,
-    /// Temperance, The Tower, The Tower and the hand Judgement, Justice, Justice, Temperance.
+    /// Rounds against Death, played through the example's scene. With seed 1 the table is Death,
+    /// Temperance, Temperance, The Tower, The Tower and the hand Judgement, Justice, Justice,
+    /// Temperance.
     /// </summary>
     public class GameTests
     {
